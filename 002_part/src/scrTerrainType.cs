@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class scrTerrainType : MonoBehaviour {
+	
+	public string myType;
+	
+}
