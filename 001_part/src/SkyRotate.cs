@@ -3,6 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public partial class SkyRotate : MonoBehaviour
 {
+    public Transform center;
+
     // Update is called once per frame
     public virtual void Update()
     {
