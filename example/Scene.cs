@@ -16,8 +16,8 @@ public class Scene {
 	
 	public Scene (string controllerName = "scrPlayer") {
 		Engine.Reset();
-		Block("Stone", new Vector3(0, -1.5f, 0), new Vector3(60, 3, 60)).AddComponent<scrTerrainType>().myType = "stone";
-		Block("Grass", new Vector3(0, -4, 0), new Vector3(200, 2, 200)).AddComponent<scrTerrainType>().myType = "grass";
+		Block("Stone", new Vector3(0, -3, 0), new Vector3(60, 6, 60)).AddComponent<scrTerrainType>().myType = "stone";
+		Block("Grass", new Vector3(0, -7, 0), new Vector3(200, 2, 200)).AddComponent<scrTerrainType>().myType = "grass";
 		Block("Ceiling", new Vector3(0, 4.5f, -14), new Vector3(60, 1, 8));
 		
 		player = new GameObject("Tuttle");
