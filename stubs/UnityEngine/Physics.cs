@@ -84,8 +84,9 @@ namespace UnityEngine {
 		public static bool Linecast (Vector3 start, Vector3 end, out RaycastHit hitInfo) {
 			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
 			Ray ray = new Ray(start, end - start);
+			float length = (end - start).magnitude;
 			foreach (BoxCollider box in Engine.All<BoxCollider>()) {
-				if (!box.isTrigger && box.Raycast(ray, out RaycastHit hit, (end - start).magnitude) && hit.distance < hitInfo.distance) {
+				if (!box.isTrigger && box.Raycast(ray, out RaycastHit hit, length) && hit.distance < hitInfo.distance) {
 					hitInfo = hit;
 				}
 			}
