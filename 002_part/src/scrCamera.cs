@@ -16,7 +16,7 @@ public class scrCamera : MonoBehaviour {
 	/// <summary>
 	/// True while Lock or ToggleOffset is still moving the camera.
 	/// </summary>
-	public bool inMotion = false;
+	public bool inMotion => moves > 0;
 	private int moves = 0;
 	private Vector3 offset;
 	
@@ -29,7 +29,7 @@ public class scrCamera : MonoBehaviour {
 	}
 	
 	public IEnumerator Lock () {
-		Moving(1);
+		moves++;
 		float from = transform.eulerAngles.y;
 		float to = target.eulerAngles.y;
 		for (float t = 0f; t < moveTime; t += Time.deltaTime) {
@@ -37,11 +37,11 @@ public class scrCamera : MonoBehaviour {
 			yield return null;
 		}
 		transform.eulerAngles = new Vector3(0, to, 0);
-		Moving(-1);
+		moves--;
 	}
 	
 	public IEnumerator ToggleOffset () {
-		Moving(1);
+		moves++;
 		Vector3 from = offset;
 		Vector3 to = offsetCurrent == "normal" ? offsetHigh : offsetNormal;
 		offsetCurrent = offsetCurrent == "normal" ? "high" : "normal";
@@ -50,12 +50,7 @@ public class scrCamera : MonoBehaviour {
 			yield return null;
 		}
 		offset = to;
-		Moving(-1);
-	}
-	
-	void Moving (int change) {
-		moves += change;
-		inMotion = moves > 0;
+		moves--;
 	}
 	
 }
