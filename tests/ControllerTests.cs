@@ -12,12 +12,12 @@ public class ControllerTests {
 		Transform body = scene.player.transform;
 		scrCamera camera = scene.camera.GetComponent<scrCamera>();
 		scene.Run("Vertical=1 30");
-		Assert.True(body.position.z > 5);
+		Assert.Equal(((dynamic)scene.controller).moveSpeed / 2, body.position.z, 2);
 		scene.Run("Horizontal=1 30");
 		float yaw = body.eulerAngles.y;
 		Assert.InRange(yaw, 90f, 180f);
-		scene.Run("Jump 5");
-		Assert.True(body.position.y > 0.3f);
+		scene.Run("Jump 10");
+		Assert.True(body.position.y > 1);
 		scene.Run("60");
 		Assert.Equal(0f, body.position.y, 3);
 		scene.Run("CameraToggle");

@@ -27,7 +27,7 @@ public class PlayerTests {
 		Assert.Equal(100f, body.eulerAngles.y, 2);
 		scene.Run("Vertical=1 30");
 		Assert.Equal(100f, Heading(Vector3.zero), 2);
-		Assert.Equal(10.21f, body.position.magnitude, 2);
+		Assert.Equal(tuttle.moveSpeed / 2, body.position.magnitude, 2);
 		Vector3 from = body.position;
 		scene.Run("Vertical=-1");
 		scene.Run("Vertical=-1 Horizontal=1 30");
@@ -38,7 +38,7 @@ public class PlayerTests {
 		Assert.True(body.position.z < from.z);
 		scene.Run("");
 		Assert.Equal(0f, scene.boneMaster.localEulerAngles.z, 2);
-		scene.Run("10");
+		scene.Run("Vertical=1 20");
 		scene.Run("Jump Horizontal=1 30");
 		Assert.Equal(55f, body.eulerAngles.y, 2);
 	}
@@ -46,7 +46,7 @@ public class PlayerTests {
 	[Fact]
 	public void ActionHeldSlowsRunningAndTurningToAFifth () {
 		scene.Run("Vertical=1 Action 30");
-		Assert.Equal(10.21f * 0.2f, body.position.z, 2);
+		Assert.Equal(tuttle.moveSpeed / 2 * 0.2f, body.position.z, 2);
 		scene.Run("Horizontal=1 Action 30");
 		Assert.Equal(20f, body.eulerAngles.y, 2);
 	}
@@ -92,7 +92,7 @@ public class PlayerTests {
 	
 	[Fact]
 	public void ACeilingStopsTheRiseAtOnce () {
-		scene.Run("Vertical=-1 41");
+		scene.Run("Vertical=-1 24");
 		scene.Run("20");
 		int frames = 0;
 		float peak = 0f;
@@ -106,7 +106,7 @@ public class PlayerTests {
 	
 	[Fact]
 	public void WalkingOffTheEdgeFallsWithTheFallClip () {
-		scene.Run("Vertical=1 92");
+		scene.Run("Vertical=1 54");
 		Assert.Equal(scrPlayer.State.Jump, tuttle.myState);
 		Assert.True(tuttle.fellOffEdge);
 		scene.Run("8");
@@ -177,10 +177,10 @@ public class PlayerTests {
 	[Fact]
 	public void FeetStepOnStoneAndGrassOncePerContactAndNotWhileRising () {
 		Assert.Equal("", Play.Lines(scene, "1"));
-		string fall = Play.Lines(scene, "Vertical=1 92", "60");
+		string fall = Play.Lines(scene, "Vertical=1 54", "60");
 		Assert.Equal(2, Count(fall, "sound=sfxStepGrass volume=1"));
 		Assert.Equal(2, Count(fall, "sound="));
-		scene.Run("Vertical=1 6");
+		scene.Run("Vertical=1 7");
 		// Jumping back onto the stone, the feet come in over its side while still rising.
 		Assert.Equal(1, Count(Play.Lines(scene, "Vertical=-1 Jump 11"), "sound="));
 		Assert.True(body.position.z < 30 && body.position.y < 0);

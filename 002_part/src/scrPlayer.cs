@@ -486,7 +486,7 @@ public class scrPlayer : MonoBehaviour {
 				mDirection.x = 0;
 				// Lock mode always moves forward along the chosen facing, so down turns the body
 				// and does not walk backwards.
-				mDirection.z = Mathf.Max(dInputD1, dInputD2) * moveSpeed * Time.deltaTime;
+				mDirection.z = Mathf.Max(dInputD1, dInputD2);
 				
 				// Fix weird gimbal lock hack
 				cameraLockFlipCatch = false;
@@ -504,7 +504,7 @@ public class scrPlayer : MonoBehaviour {
 				footPressure = Mathf.Max(Mathf.Abs(dInputD1), Mathf.Abs(dInputD2));
 			} else {
 				mDirection.x = 0;
-				mDirection.z = dInputD1 * moveSpeed * Time.deltaTime;
+				mDirection.z = dInputD1;
 				
 				// Footsteps pressure
 				footPressure = Mathf.Abs(dInputD1);
@@ -531,9 +531,8 @@ public class scrPlayer : MonoBehaviour {
 		// State picker
 		// Determine idle or walk state based on speed
 		if (myState != scrPlayer.State.Jump && myState != scrPlayer.State.Land) {
-			// mDirection is in world space here, so a purely sideways world motion would not count
-			// as walking.
-			if (mDirection.z != 0) {
+			// mDirection is in world space here, so motion along either world axis counts as walking.
+			if (mDirection.x != 0 || mDirection.z != 0) {
 				myState = scrPlayer.State.Walk;
 			} else if (scrInput.getInput(ctrlLeft) != 0 && scrInput.getInput(ctrlRight) == 0 && !cameraLock) {
 				myState = scrPlayer.State.TurnL;

@@ -170,7 +170,7 @@ public class scrPlayer120927 : MonoBehaviour {
 					dInputNum++;
 				} else {
 					turnSpeed = turnSpeedRun;
-					moveDirection += new Vector3(0, antiBump, scrInput.getInput(ctrlUp) * moveSpeed * Time.deltaTime);
+					moveDirection += new Vector3(0, antiBump, scrInput.getInput(ctrlUp));
 				}
 			} else {
 				if (ctrlState[ctrlUp] == 1) {
@@ -217,7 +217,7 @@ public class scrPlayer120927 : MonoBehaviour {
 					dInputNum++;
 				} else {
 					turnSpeed = turnSpeedRun;
-					moveDirection += new Vector3(0, antiBump, -scrInput.getInput(ctrlDown) * moveSpeed * Time.deltaTime);
+					moveDirection += new Vector3(0, antiBump, -scrInput.getInput(ctrlDown));
 				}
 			} else {
 				if (ctrlState[ctrlDown] == 1) {
@@ -256,7 +256,7 @@ public class scrPlayer120927 : MonoBehaviour {
 					daFinalAngle = (d1Angle + d2Angle)/2 + angleCalc;
 				}
 				transform.localEulerAngles = new Vector3(0,daFinalAngle + cameraLockRotation,0);
-				moveDirection += new Vector3(0, antiBump, Mathf.Max(dInputD1, dInputD2) * moveSpeed * Time.deltaTime);
+				moveDirection += new Vector3(0, antiBump, Mathf.Max(dInputD1, dInputD2));
 				
 				if (dInputNum == 0 && mainCamera.offsetCurrent == "normal") {
 					d1Angle = 0f;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Reads buttons, tests for ground and moves the character through its CharacterController each
@@ -230,7 +231,7 @@ public class scrPlayer121018 : MonoBehaviour{
 			
 		
 		
-			mDirection = new Vector3(0.0f, 0.0f, 0.0f);
+			mDirection = new Vector3(0.0f, grounded ? 0.0f : mDirection.y, 0.0f);
 		
 		
 		
@@ -416,7 +417,7 @@ public class scrPlayer121018 : MonoBehaviour{
 			
 			// Forward speed takes the stronger of the two axes, so a diagonal is not faster than a
 			// single direction.
-			mDirection = new Vector3(0, antiBump, Mathf.Max(hValue, vValue) * moveSpeed * Time.deltaTime);
+			mDirection = new Vector3(0, grounded ? antiBump : mDirection.y, Mathf.Max(hValue, vValue));
 			
 			// The stored angles are kept after release only while the camera offset is not
 			// "normal", so the character keeps its last locked facing.
@@ -427,7 +428,7 @@ public class scrPlayer121018 : MonoBehaviour{
 		} 
 		else{
 			
-			mDirection.z = hValue * moveSpeed * Time.deltaTime;
+			mDirection.z = hValue;
 			
 			if(hValue > 0){
 				
@@ -445,9 +446,8 @@ public class scrPlayer121018 : MonoBehaviour{
 			
 		}
 		
-		// Speed is applied a second time here, after the per-frame scaling above, so the tuning
-		// values interact. Locked mode also scales antiBump by moveSpeed.
-		mDirection = mDirection * moveSpeed;
+		// Speed is applied once, to the forward part alone, so the vertical speed is not scaled.
+		mDirection.z *= moveSpeed;
 		
 		mDirection = transform.TransformDirection(mDirection);
 		
@@ -461,8 +461,8 @@ public class scrPlayer121018 : MonoBehaviour{
 			mDirection.y = 0;
 		}
 		
-			// Gravity is subtracted every frame, grounded or not, and because mDirection is
-			// rebuilt each frame it never builds up into a falling speed.
+			// Gravity is subtracted every frame, grounded or not; in the air it builds up into a
+			// falling speed.
 			mDirection.y -= gravity * Time.deltaTime;
 			
 		
@@ -473,12 +473,12 @@ public class scrPlayer121018 : MonoBehaviour{
 		
 	}
 	
-	void AnimationDelay(string n, float t){
+	IEnumerator AnimationDelay(string n, float t){
 		
 		Debug.Log("start");
 		
 		for(float i = 0.0f; i < t; i += Time.deltaTime){
-			
+			yield return null;
 		}
 		// Stop current animations, play new one
 		animation.CrossFade(n);

@@ -130,13 +130,13 @@ public class scrPlayerOld1 : MonoBehaviour{
 				
 				// Pressing up and down together cancels the forward motion, but the two antiBump
 				// terms still add up.
-				moveDirection = moveDirection + (new Vector3(0, antiBump, scrInput.getInput(ctrlUp) * moveSpeed * Time.deltaTime));
+				moveDirection = moveDirection + (new Vector3(0, antiBump, scrInput.getInput(ctrlUp)));
 				
 			}
 			
 			if(scrInput.getInput(ctrlDown) != 0){
 				
-				moveDirection = moveDirection + new Vector3(0, antiBump, -scrInput.getInput(ctrlDown) * moveSpeed * Time.deltaTime);
+				moveDirection = moveDirection + new Vector3(0, antiBump, -scrInput.getInput(ctrlDown));
 				
 			}
 			
@@ -155,7 +155,7 @@ public class scrPlayerOld1 : MonoBehaviour{
 			
 			moveDirection = transform.TransformDirection(moveDirection);
 		
-			// Speed is applied twice: once scaled by deltaTime above and once here.
+			// Speed is applied here, once, to the input and to the antiBump push alike.
 			moveDirection = moveDirection * moveSpeed;
 			
 			if(jumping){
