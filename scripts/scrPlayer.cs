@@ -239,7 +239,7 @@ public class scrPlayer : MonoBehaviour {
 		int dInputNum = 0;
 		float dInputD1 = 0f;
 		float dInputD2 = 0f;
-		int d1Y = 0;
+		int upAngle = 0;
 		if (canMove == true) {
 			
 			// Action
@@ -307,18 +307,18 @@ public class scrPlayer : MonoBehaviour {
 					if (scrInput.getInput(ctrlLeft) != 0) {
 						// With left held, up maps to 360 instead of 0, so averaging with left
 						// (270) gives 315, not 135.
-						d1Y = 360;
+						upAngle = 360;
 					} else {
-						d1Y = 0;
+						upAngle = 0;
 					}
 					
 					// Only the first two pressed directions count; a third press overwrites the
 					// second slot.
 					if (dInputNum == 0) {
-						d1Angle = d1Y;
+						d1Angle = upAngle;
 						dInputD1 = scrInput.getInput(ctrlUp);
 					} else {
-						d2Angle = d1Y;
+						d2Angle = upAngle;
 						dInputD2 = scrInput.getInput(ctrlUp);
 					}
 					dInputNum++;
@@ -474,15 +474,15 @@ public class scrPlayer : MonoBehaviour {
 			if (cameraLock == true) {
 				// Tilts the averaged angle toward the stronger input by up to 45 degrees. Example:
 				// up 1 and right 0.5 gives (0+90)/2 - 22.5 = 22.5.
-				float angleCalc = (dInputD1 - dInputD2)*45f;
-				if (d1Y != 360) {
-					angleCalc = -angleCalc;
+				float nudge = (dInputD1 - dInputD2)*45f;
+				if (upAngle != 360) {
+					nudge = -nudge;
 				}
-				float daFinalAngle = d1Angle;
+				float finalAngle = d1Angle;
 				if (dInputNum > 1) {
-					daFinalAngle = (d1Angle + d2Angle)/2 + angleCalc;
+					finalAngle = (d1Angle + d2Angle)/2 + nudge;
 				}
-				transform.localEulerAngles = new Vector3(0,daFinalAngle + cameraLockRotation,0);
+				transform.localEulerAngles = new Vector3(0,finalAngle + cameraLockRotation,0);
 				mDirection.x = 0;
 				// Lock mode always moves forward along the chosen facing, so down turns the body
 				// and does not walk backwards.

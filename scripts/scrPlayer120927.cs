@@ -144,7 +144,7 @@ public class scrPlayer120927 : MonoBehaviour {
 			int dInputNum = 0;
 			float dInputD1 = 0f;
 			float dInputD2 = 0f;
-			int d1Y = 0;
+			int upAngle = 0;
 			
 			// Up
 			if (scrInput.getInput(ctrlUp) != 0) {
@@ -155,16 +155,16 @@ public class scrPlayer120927 : MonoBehaviour {
 				
 				if (cameraLock == true) {
 					if (scrInput.getInput(ctrlLeft) != 0) {
-						d1Y = 360;
+						upAngle = 360;
 					} else {
-						d1Y = 0;
+						upAngle = 0;
 					}
 					
 					if (dInputNum == 0) {
-						d1Angle = d1Y;
+						d1Angle = upAngle;
 						dInputD1 = scrInput.getInput(ctrlUp);
 					} else {
-						d2Angle = d1Y;
+						d2Angle = upAngle;
 						dInputD2 = scrInput.getInput(ctrlUp);
 					}
 					dInputNum++;
@@ -247,15 +247,15 @@ public class scrPlayer120927 : MonoBehaviour {
 			}
 			
 			if (cameraLock == true) {
-				float angleCalc = (dInputD1 - dInputD2)*45f;
-				if (d1Y != 360) {
-					angleCalc = -angleCalc;
+				float nudge = (dInputD1 - dInputD2)*45f;
+				if (upAngle != 360) {
+					nudge = -nudge;
 				}
-				float daFinalAngle = d1Angle;
+				float finalAngle = d1Angle;
 				if (dInputNum > 1) {
-					daFinalAngle = (d1Angle + d2Angle)/2 + angleCalc;
+					finalAngle = (d1Angle + d2Angle)/2 + nudge;
 				}
-				transform.localEulerAngles = new Vector3(0,daFinalAngle + cameraLockRotation,0);
+				transform.localEulerAngles = new Vector3(0,finalAngle + cameraLockRotation,0);
 				moveDirection += new Vector3(0, antiBump, Mathf.Max(dInputD1, dInputD2));
 				
 				if (dInputNum == 0 && mainCamera.offsetCurrent == "normal") {

@@ -236,14 +236,14 @@ public class scrPlayer121018 : MonoBehaviour{
 		
 		
 		
-			// dCount counts how many direction buttons are held in locked mode. The first sets
-			// d1Angle and hValue, the second sets d2Angle and vValue, and any later press
+			// dInputNum counts how many direction buttons are held in locked mode. The first sets
+			// d1Angle and dInputD1, the second sets d2Angle and dInputD2, and any later press
 			// overwrites the second.
-			int dCount = 0;
-			float hValue = 0.0f;
-			float vValue = 0.0f;
+			int dInputNum = 0;
+			float dInputD1 = 0.0f;
+			float dInputD2 = 0.0f;
 			
-			int sign = 0;
+			int upAngle = 0;
 			
 			if(scrInput.getInput(ctrlUp) != 0){
 				
@@ -260,29 +260,29 @@ public class scrPlayer121018 : MonoBehaviour{
 					if(scrInput.getInput(ctrlLeft) != 0){
 						// Up reads as 360 instead of 0 while left is held, so averaging with left
 						// (270) gives 315 rather than 135.
-						sign = 360;
+						upAngle = 360;
 					} 
 					else{
-						sign = 0;
+						upAngle = 0;
 					}
 					
-					if(dCount == 0){
-						d1Angle = sign;
-						hValue = scrInput.getInput(ctrlUp);
+					if(dInputNum == 0){
+						d1Angle = upAngle;
+						dInputD1 = scrInput.getInput(ctrlUp);
 					}
 					else{
-						d2Angle = sign;
-						vValue = scrInput.getInput(ctrlUp);
+						d2Angle = upAngle;
+						dInputD2 = scrInput.getInput(ctrlUp);
 					}
 					
-					dCount++;
+					dInputNum++;
 					
 				} 
 				else{
 					
 					turnSpeed = turnSpeedRun;
 					
-					hValue = scrInput.getInput(ctrlUp);
+					dInputD1 = scrInput.getInput(ctrlUp);
 					
 				}
 				
@@ -298,16 +298,16 @@ public class scrPlayer121018 : MonoBehaviour{
 				
 				if(cameraLock){
 					
-					if(dCount == 0){
+					if(dInputNum == 0){
 						d1Angle = 90;
-						hValue = scrInput.getInput(ctrlRight);
+						dInputD1 = scrInput.getInput(ctrlRight);
 					}
 					else{
 						d2Angle = 90;
-						vValue = scrInput.getInput(ctrlRight);
+						dInputD2 = scrInput.getInput(ctrlRight);
 					}
 					
-					dCount++;
+					dInputNum++;
 					
 				} 
 				else{
@@ -337,23 +337,23 @@ public class scrPlayer121018 : MonoBehaviour{
 				
 				if(cameraLock){
 					
-					if(dCount == 0){
+					if(dInputNum == 0){
 						d1Angle = 180;
-						hValue = scrInput.getInput(ctrlDown);
+						dInputD1 = scrInput.getInput(ctrlDown);
 					}
 					else{
 						d2Angle = 180;
-						vValue = scrInput.getInput(ctrlDown);
+						dInputD2 = scrInput.getInput(ctrlDown);
 					}
 					
-					dCount++;
+					dInputNum++;
 					
 				} 
 				else{
 					
 					turnSpeed = turnSpeedRun;
 					
-					hValue = -scrInput.getInput(ctrlDown);
+					dInputD1 = -scrInput.getInput(ctrlDown);
 					
 				}
 				
@@ -370,16 +370,16 @@ public class scrPlayer121018 : MonoBehaviour{
 				
 				if(cameraLock){
 					
-					if(dCount == 0){
+					if(dInputNum == 0){
 						d1Angle = 270;
-						hValue = scrInput.getInput(ctrlLeft);
+						dInputD1 = scrInput.getInput(ctrlLeft);
 					}
 					else{
 						d2Angle = 270;
-						vValue = scrInput.getInput(ctrlLeft);
+						dInputD2 = scrInput.getInput(ctrlLeft);
 					}
 					
-					dCount++;
+					dInputNum++;
 					
 				} 
 				else{
@@ -399,44 +399,44 @@ public class scrPlayer121018 : MonoBehaviour{
 	
 			// The nudge shifts the averaged angle by up to 45 degrees toward the more strongly
 			// pressed button. Example: up 1.0 and right 0.5 gives (0+90)/2 + -(0.5*45) = 22.5.
-			float nudge = (hValue - vValue) * 45;
+			float nudge = (dInputD1 - dInputD2) * 45;
 			
-			if(sign != 360){
+			if(upAngle != 360){
 				nudge = -nudge;
 			}
 			
-			float diag = d1Angle;
+			float finalAngle = d1Angle;
 			
-			if(dCount > 1){
+			if(dInputNum > 1){
 				
-				diag = ((d1Angle + d2Angle) / 2) + (nudge);
+				finalAngle = ((d1Angle + d2Angle) / 2) + (nudge);
 				
 			}
 			
-			transform.localEulerAngles = new Vector3(0, diag + cameraLockRotation, 0);
+			transform.localEulerAngles = new Vector3(0, finalAngle + cameraLockRotation, 0);
 			
 			// Forward speed takes the stronger of the two axes, so a diagonal is not faster than a
 			// single direction.
-			mDirection = new Vector3(0, grounded ? antiBump : mDirection.y, Mathf.Max(hValue, vValue));
+			mDirection = new Vector3(0, grounded ? antiBump : mDirection.y, Mathf.Max(dInputD1, dInputD2));
 			
 			// The stored angles are kept after release only while the camera offset is not
 			// "normal", so the character keeps its last locked facing.
-			if((dCount == 0) && (mainCamera.offsetCurrent == "normal")){
+			if((dInputNum == 0) && (mainCamera.offsetCurrent == "normal")){
 				d1Angle = 0;
 				d2Angle = 0;
 			}
 		} 
 		else{
 			
-			mDirection.z = hValue;
+			mDirection.z = dInputD1;
 			
-			if(hValue > 0){
+			if(dInputD1 > 0){
 				
 				animation.CrossFade("tWalk");
 			
-				// hValue blends walk into run, with 0.5 giving each half weight.
-				animation.Blend("tWalk", (1.0f - hValue), 0.1f);
-				animation.Blend("tRun", hValue, 0.1f);
+				// dInputD1 blends walk into run, with 0.5 giving each half weight.
+				animation.Blend("tWalk", (1.0f - dInputD1), 0.1f);
+				animation.Blend("tRun", dInputD1, 0.1f);
 				
 			} 
 			else{

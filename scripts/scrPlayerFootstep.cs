@@ -26,14 +26,14 @@ public class scrPlayerFootstep : MonoBehaviour {
 		}
 		
 		// real bit
-		scrTerrainType wall = other.gameObject.GetComponent<scrTerrainType>();
+		scrTerrainType terrain = other.gameObject.GetComponent<scrTerrainType>();
 		// No sounds while still rising; hitGround blocks repeats until the foot leaves the ground.
-		if (wall != null && hitGround == false && tuttleScript.mDirection.y <= 0f) {
+		if (terrain != null && hitGround == false && tuttleScript.mDirection.y <= 0f) {
 			if (hackHeight <= (tuttleTrans.position.y + 2)) {
 				hitGround = true;
 				
 				// determine type
-				switch (wall.myType) {
+				switch (terrain.myType) {
 					case "grass":
 						audio.clip = sfxGrass;
 						break;
@@ -53,8 +53,8 @@ public class scrPlayerFootstep : MonoBehaviour {
 	}
 	
 	private void OnTriggerExit (Collider other) {
-		scrTerrainType wall = other.gameObject.GetComponent<scrTerrainType>();
-		if (wall != null) {
+		scrTerrainType terrain = other.gameObject.GetComponent<scrTerrainType>();
+		if (terrain != null) {
 			// hitGround clears 0.1 s after leaving ground, which limits how fast steps can repeat.
 			StartCoroutine(canPlay(0.1f));
 		}
