@@ -194,14 +194,14 @@ public class scrPlayer : MonoBehaviour {
 		for (int i = 0; i < 8; i++) {
 			// Needs child objects FeetCasts/Point0..Point7; a missing one throws here. Each ray
 			// reaches 0.6 units down.
-			Vector3 pos = transform.Find("FeetCasts/Point" + i.ToString()).transform.position;
+			Vector3 pos = transform.Find("FeetCasts/Point" + i.ToString()).position;
 			down = pos; down.y -= 0.6f;
 			if (Physics.Linecast (pos, down, out hit)) {
 				collisionArray[collisionTotal++] = hit.point; 
 			}
 			Debug.DrawLine (pos, down, Color.red);
 		}
-		Vector3 posM = transform.Find("FeetCasts/PointM").transform.position;
+		Vector3 posM = transform.Find("FeetCasts/PointM").position;
 		down = posM; down.y -= 0.6f;
 		if (collisionTotal < 3 && grounded == true && !Physics.Linecast (posM, down, out hit)) {
 		}

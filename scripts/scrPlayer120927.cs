@@ -291,10 +291,7 @@ public class scrPlayer120927 : MonoBehaviour {
 	}
 	
 	void LateUpdate () {
-		float daOffsetSpin = 0f;
-		// Yaw added each frame, at 20 degrees per second squared times deltaTime; the value is not
-		// kept between frames.
-		daOffsetSpin += Time.deltaTime*20;
-		boner.Rotate(0,daOffsetSpin,0);
+		// Spins the bone about its y axis at 20 degrees per second.
+		boner.Rotate(0,Time.deltaTime*20,0);
 	}
 }

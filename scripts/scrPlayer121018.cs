@@ -192,7 +192,6 @@ public class scrPlayer121018 : MonoBehaviour{
 		
 		RaycastHit hit;
 		
-		Vector3 point1 = transform.position;
 		Vector3 point2;
 		Vector3 point3;
 		Vector3 point4;
@@ -200,7 +199,7 @@ public class scrPlayer121018 : MonoBehaviour{
 		// Four short rays start one unit above the feet, offset one unit along -x, +x, -z and +z,
 		// and end 0.01 below the pivot. Any hit counts as grounded, so a ledge under one corner is
 		// enough.
-		point1 = new Vector3(point1.x - 1, point1.y + 1, point1.z);
+		Vector3 point1 = new Vector3(transform.position.x - 1, transform.position.y + 1, transform.position.z);
 		point2 = point1;
 		point2.y = point2.y - 1.01f;
 		

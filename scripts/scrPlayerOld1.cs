@@ -73,7 +73,7 @@ public class scrPlayerOld1 : MonoBehaviour{
 				}
 				
 			} 
-			else if(ctrlState[ctrlJump] == 1){
+			else if(ctrlState[ctrlCameraToggle] == 1){
 				
 				
 			}
